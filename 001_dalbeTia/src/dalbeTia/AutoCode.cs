@@ -1080,6 +1080,85 @@ namespace dalbeTia
         }
 
         /// <summary>
+        /// 生成C#控制类代码（插入、更新、删除函数调用DBAccess）
+        /// </summary>
+        /// <param name="showinfo">是否显示操作信息</param>
+        /// <returns>生成的代码</returns>
+        public string MakeCortrolCodeCS(bool showinfo)
+        {
+            string[] s = new string[20];
+            Hashtable struc = null;
+            Tableinfo info = null;
+            DataColumnCollection dcc = null;
+            try
+            {
+                if(!mc.CheckValue(true)) return "";
+                struc = mc.tablestruct;
+                if(struc == null || struc.Count <1) return "";
+                dcc = GetSqlServerTableColumns(mc.cn,mc.tablename,true);
+                if(dcc == null || dcc.Count < 1 || dcc.Count != struc.Count) return "";
+                for(int i=0;i<dcc.Count;i++)
+                {
+                    info = (Tableinfo)struc[dcc[i].ColumnName.Trim().ToUpper()];
+                    if(info == null) return "";
+                    s[10] = dcc[i].ColumnName.Trim().ToLower();
+                    // One SqlParameter per @name, its value read from the entity's _Property member.
+                    s[11] = "sp=new SqlParameter(" + mh + "@" + s[10] + mh + ",(object)obj." + MakeStr.UPStr(dcc[i].ColumnName.Trim(), 1) + "_Property??DBNull.Value);ht[" + mh + "@" + s[10] + mh + "]=sp;";
+                    if(info.IsSearch.insertshow)
+                    {
+                        s[1] = (s[1] == null ? "" : s[1] + ",") + s[10];
+                        s[2] = (s[2] == null ? "" : s[2] + ",") + "@" + s[10];
+                        s[3] = s[3] + s[11];
+                    }
+                    if(info.IsSearch.updateshow)
+                        s[4] = (s[4] == null ? "" : s[4] + ",") + s[10] + "=@" + s[10];
+                    if(info.IsSearch.updateparameter)
+                        s[5] = (s[5] == null ? "" : s[5] + " and ") + s[10] + "=@" + s[10];
+                    if(info.IsSearch.updateshow || info.IsSearch.updateparameter)
+                        s[6] = s[6] + s[11];
+                    if(info.IsSearch.deleteparameter)
+                    {
+                        s[7] = (s[7] == null ? "" : s[7] + " and ") + s[10] + "=@" + s[10];
+                        s[8] = s[8] + s[11];
+                    }
+                }
+                if(mc.isinsertmake && s[1] != null)
+                    s[12] = CFunctionTemplate(6, "ht=new Hashtable();" + s[3], "INSERT INTO " + mc.tablename + " ( " + s[1] + " ) VALUES ( " + s[2] + " )", 1);
+                if(mc.isupdatemake && s[4] != null)
+                    s[13] = CFunctionTemplate(6, "ht=new Hashtable();" + s[6], "UPDATE " + mc.tablename + " SET " + s[4] + (s[5] == null ? "" : " where " + s[5]), 2);
+                if(mc.isdeletemake)
+                    s[14] = CFunctionTemplate(6, s[8] == null ? "" : "ht=new Hashtable();" + s[8], "delete from " + mc.tablename + (s[7] == null ? "" : " where " + s[7]), 3);
+                s[15] = enter + "#region//引用部分" + "\r\n"
+                        + "using System;\r\nusing System.Collections;\r\nusing System.Data;\r\nusing System.Data.SqlClient;\r\nusing DBAccess;\r\n"
+                        + "#endregion";
+                s[15] = s[15] + "\r\nnamespace " + mc.namespacename + "//" + mc.namespacename + "命名空间" + mc.namespaceremark;
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 2) + "{";
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 2) + "/// <summary>";
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 2) + "/// " + mc.cortrolname + "类" + mc.cortrolremark;
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 2) + "/// " + copyrights;
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 2) + "/// </summary>";
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 2) + "public class " + mc.cortrolname + "//" + mc.cortrolname + "类" + mc.cortrolremark + " " + copyrights;
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 4) + "{" + s[12] + s[13] + s[14];
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 4) + "}";
+                s[15] = s[15] + enter + MakeStr.GetStr(ter, 2) + "}";
+                return s[15];
+            }
+            catch (Exception ex)
+            {
+                if(showinfo)
+                    Tools.GetFormatErrorText(ex);
+                return "";
+            }
+            finally
+            {
+                s = null;
+                struc = null;
+                info = null;
+                dcc = null;
+            }
+        }
+
+        /// <summary>
         /// 生成控制器代码
         /// </summary>
         /// <param name="showinfo">是否显示操作信息</param>

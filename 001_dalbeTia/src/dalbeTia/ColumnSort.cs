@@ -45,13 +45,13 @@ namespace dalbeTia
 				bb = (ListViewItem)b;
 				if(bAscending)
 				{
-					// SubItem.ToString() returns the text in its wrapped form, so ordering is
-					// plain culture string order, and numbers are not compared by value.
-					return String.Compare(aa.SubItems[columnNum].ToString(), bb.SubItems[columnNum].ToString());
+					// Ordering is plain culture string order of the texts, and numbers are not
+					// compared by value.
+					return String.Compare(aa.SubItems[columnNum].Text, bb.SubItems[columnNum].Text);
 				}
 				else
 				{
-					return -1*String.Compare(aa.SubItems[columnNum].ToString(), bb.SubItems[columnNum].ToString());
+					return -1*String.Compare(aa.SubItems[columnNum].Text, bb.SubItems[columnNum].Text);
 				}
 			}
 			catch(Exception err)

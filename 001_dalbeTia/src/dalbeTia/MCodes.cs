@@ -8,7 +8,7 @@ namespace dalbeTia
 	/// <summary>
 	/// 代码生成所需要的必备参数资料
 	/// </summary>
-	public struct MCodes
+	public class MCodes
 	{
 		/// <summary>
 		/// 数据库映射的名称

@@ -1,0 +1,130 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
+using dalbeTia;
+using DBAccess;
+using Xunit;
+
+namespace CodeBuilder.Tests
+{
+	/// <summary>Jobs that read SQL Server: against the stand-in, which check.sh starts with sample.sql.</summary>
+	public class DatabaseTests
+	{
+		public const string Cn = "Data Source=.;Initial Catalog=demo;Persist Security Info=True;User ID=sa;Password=pw";
+		static readonly string Settings = Path.Combine(Application.StartupPath, "DataBases.xml");
+
+		/// <summary>Saves a connection string through the settings window, as a user does.</summary>
+		public static void SaveSettings(string cs)
+		{
+			W_DataBaseSet f = new W_DataBaseSet();
+			f.Show();
+			Ui.Field<TextBox>(f, "txtConStr").Text = cs;
+			Ui.WithDialog(delegate { Ui.Call(f, "btnSave_Click"); }, delegate (Form d) { d.Close(); });
+			f.Close();
+		}
+
+		public static AutoCode Coder(bool select, bool insert, bool update, bool delete)
+		{
+			AutoCode ac = new AutoCode();
+			ac.MC = new MCodes("Orders", "Order", "订单", "OrderCortrol", "订单控制", "Shop", "商店", select, insert, update, delete,
+				AutoCode.GetSqlServerTableInfo(new DBSql(Cn), "Orders", true), new DBSql(Cn));
+			return ac;
+		}
+
+		[Fact]
+		public void SettingsSavedEncryptedAndLoaded()
+		{
+			Assert.True(UserSets.TestCn(Cn, false));
+			Assert.False(UserSets.TestCn("", false));
+			if (File.Exists(Settings)) File.Delete(Settings);
+			Assert.Equal("", UserSets.LoadSet());
+
+			SaveSettings(Cn + ";Integrated Security=SSPI");
+			Assert.False(File.Exists(Settings));
+
+			SaveSettings(Cn);
+			XmlDocument doc = new XmlDocument();
+			doc.Load(Settings);
+			string stored = doc.SelectSingleNode("/configuration/appSettings/ConnectionString").InnerText;
+			Assert.NotEqual(Cn, stored);
+			Assert.Equal(Cn, UserAes.Decrypt(stored, UserSets.PWD));
+
+			UserSets.ConnectionString = null;
+			Assert.Equal(Cn, UserSets.LoadSet());
+			Assert.Equal(Cn, UserSets.ConnectionString);
+			Assert.Equal(new ConnectStr("sa", "pw", ".", "demo"), UserSets.Cstrs);
+		}
+
+		[Fact]
+		public void TableInfoFromCatalog()
+		{
+			Hashtable ht = AutoCode.GetSqlServerTableInfo(new DBSql(Cn), "Orders", true);
+			Assert.Equal(7, ht.Count);
+			Tableinfo id = (Tableinfo)ht["ORDERID"];
+			Assert.True(id.Pk && id.IsAuto && !id.Computed && !id.IsNulls);
+			Assert.Equal("int", id.Types);
+			Assert.Equal(4, id.Lens);
+			Assert.Equal(new SearchInfos(true, true, false, true, false, true), id.IsSearch);
+			Tableinfo name = (Tableinfo)ht["CUSTOMERNAME"];
+			Assert.True(!name.Pk && !name.IsAuto && !name.IsNulls);
+			Assert.Equal("nvarchar", name.Types);
+			Assert.Equal(100, name.Lens);
+			Assert.Equal("客户名称", name.Remarks.remark);
+			Assert.Equal(new SearchInfos(true, false, true, false, true, false), name.IsSearch);
+			Assert.True(((Tableinfo)ht["MEMO"]).IsNulls);
+			Assert.Equal("", ((Tableinfo)ht["MEMO"]).Remarks.remark);
+			Tableinfo total = (Tableinfo)ht["TOTAL"];
+			Assert.True(total.Computed && !total.IsAuto);
+			Assert.Equal("decimal", total.Types);
+			Assert.Equal(new SearchInfos(true, false, false, false, false, false), total.IsSearch);
+			Assert.Equal(8, ((Tableinfo)ht["ORDERDATE"]).Lens);
+			Assert.Throws<Exception>(() => AutoCode.GetSqlServerTableInfo(new DBSql(Cn), "NoSuchTable", true));
+
+			Assert.True(AutoCode.HasIndexs(new DBSql(Cn), "Orders", true));
+			Assert.False(AutoCode.HasIndexs(new DBSql(Cn), "Logs", true));
+
+			DataColumnCollection dcc = AutoCode.GetSqlServerTableColumns(new DBSql(Cn), "Orders", true);
+			Type[] types = { typeof(int), typeof(string), typeof(string), typeof(decimal), typeof(int), typeof(decimal), typeof(DateTime) };
+			for (int i = 0; i < types.Length; i++) Assert.Equal(types[i], dcc[i].DataType);
+		}
+
+		[Fact]
+		public void EntityClassesCompileAndMapsCarryTheColumns()
+		{
+			AutoCode ac = Coder(true, true, true, true);
+			string cs = ac.MakeEntityCode(cLanguages.CS, true, false);
+			Assert.Contains("public class Order//Order类订单", cs);
+			Assert.Contains("public System.Decimal Total_Property", cs);
+			string dir = Ui.Temp();
+			File.WriteAllText(Path.Combine(dir, "Order.cs"), cs);
+			Assert.Equal("", Ui.Mcs("-target:library -out:" + dir + "/Order.dll " + dir + "/Order.cs"));
+
+			string java = ac.MakeEntityCode(cLanguages.Java, true, false);
+			Assert.Contains("package Shop.domain;//打包(商店)", java);
+			Assert.Contains("private java.lang.Long orderid;", java);
+			Assert.Contains("public void setCustomername(java.lang.String customername)//客户名称(属性)(写入)", java);
+
+			string map = ac.MakeCortrolCodeJava(true, false, false);
+			Assert.Contains("<typeAlias alias=\"Order\" type=\"Shop.domain.Order\"/>", map);
+			Assert.Contains("select orderid,customername,memo,price,qty,total,orderdate from Orders where orderid=#orderid#", map);
+			Assert.Contains("INSERT INTO Orders ( \r\n    customername,memo,price,qty,orderdate ) \r\n     VALUES ( \r\n    #customername#,#memo#,#price#,#qty#,#orderdate#  ) ]]>", map);
+			Assert.Contains("customername=#customername#,memo=#memo#,price=#price#,qty=#qty#,orderdate=#orderdate#\r\n     where \r\n    orderid=#orderid#", map);
+			Assert.Contains("delete from Orders where orderid=#orderid#", map);
+
+			UserSets.ConnectionString = Cn;
+			string config = ac.MakeCortrolCodeJava(true, false, true);
+			Assert.Contains("jdbc:microsoft:sqlserver://localhost:1433;databaseName=demo", config);
+			Assert.Contains("<property name=\"JDBC.Username\" value=\"sa\"/>", config);
+			Assert.Contains("<property name=\"JDBC.Password\" value=\"pw\"/>", config);
+			Assert.Contains("<sqlMap resource=\"Shop/dao/Order.xml\"/>", config);
+
+			ac.MC.entityname = " ";
+			string refused = null;
+			Ui.WithDialog(delegate { refused = ac.MakeEntityCode(cLanguages.CS, true, false); }, delegate (Form d) { d.Close(); });
+			Assert.Equal("", refused);
+		}
+	}
+}
