@@ -9,6 +9,7 @@ if ! command -v mono >/dev/null || ! command -v mcs >/dev/null || ! command -v X
 fi
 dotnet build tests/CodeBuilder.Tests -c Release
 dotnet build stubs/SqlServer -c Release
+dotnet build 002_DBAccess -c Release
 export MONO_IOMAP=all
 pids=""
 trap 'kill $pids 2>/dev/null || true' EXIT
