@@ -9,7 +9,8 @@ if ! command -v mono >/dev/null || ! command -v mcs >/dev/null || ! command -v X
 fi
 dotnet build tests/CodeBuilder.Tests -c Release
 dotnet build stubs/SqlServer -c Release
-dotnet build 002_DBAccess -c Release
+dotnet build tests/DBAccess.Tests -c Release
+dotnet build 002_DBAccess/example -c Release
 export MONO_IOMAP=all
 pids=""
 trap 'kill $pids 2>/dev/null || true' EXIT
@@ -21,9 +22,10 @@ mono stubs/SqlServer/bin/Release/net48/SqlServer.exe 1433 stubs/SqlServer/sample
 for i in $(seq 50); do grep -q listening /tmp/sqlserver-stand-in.log && break; sleep 0.2; done
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48"
 rc=0
-for t in CodeBuilder.Tests; do
+for t in CodeBuilder.Tests DBAccess.Tests; do
   out="tests/$t/bin/Release/net48"
   cp -r "$runner"/. "$out"/
   (cd "$out" && mono xunit.console.exe "$t.dll") || rc=1
 done
+mono 002_DBAccess/example/bin/Release/net48/Example.exe || rc=1
 exit $rc

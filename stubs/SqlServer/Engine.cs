@@ -114,6 +114,7 @@ namespace SqlServerStandIn
 					if (sql.IndexOf(p.Key, StringComparison.OrdinalIgnoreCase) == -1) continue;
 					object v = p.Value;
 					if (v is Guid) v = v.ToString();
+					if (v is decimal) v = (double)(decimal)v;
 					if (v is DateTime) v = ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss.fff");
 					cmd.Parameters.AddWithValue(p.Key, v ?? DBNull.Value);
 				}
@@ -138,6 +139,12 @@ namespace SqlServerStandIn
 		public static List<string> Split(string batch)
 		{
 			List<string> list = new List<string>();
+			// CREATE PROCEDURE takes the whole batch as its body
+			if (Regex.IsMatch(batch, @"^\s*create\s+proc", RegexOptions.IgnoreCase))
+			{
+				list.Add(batch.Trim());
+				return list;
+			}
 			StringBuilder sb = new StringBuilder();
 			int depth = 0;
 			char quote = '\0';
@@ -153,7 +160,8 @@ namespace SqlServerStandIn
 				else if (c == '(') depth++;
 				else if (c == ')') depth--;
 				else if (depth == 0 && (c == ';' || (c == '\n' && Regex.IsMatch(batch.Substring(i + 1),
-					@"^\s*(select|insert|update|delete|create|drop|exec|execute|set)\b", RegexOptions.IgnoreCase))))
+					@"^\s*(select|insert|update|delete|create|drop|exec|execute|set)\b", RegexOptions.IgnoreCase))
+					|| (char.IsWhiteSpace(c) && Regex.IsMatch(batch.Substring(i + 1), @"^set\s+(fmtonly|no_browsetable)\b", RegexOptions.IgnoreCase))))
 				{
 					if (sb.ToString().Trim() != "") list.Add(sb.ToString().Trim());
 					sb.Length = 0;
@@ -517,14 +525,17 @@ namespace SqlServerStandIn
 					c = Query("select c.status, c.iscomputed, c.isnullable, (select count(*) from sysindexkeys k where k.id=c.id and k.colid=c.colid) "
 						+ "from syscolumns c where c.id=@id and c.name=@n", P("@id", id, "@n", r.Names[i]));
 				}
+				// COLINFO status: 0x04 expression, 0x08 key. Flags: 0x01 nullable, 0x08 updatable
+				// (unknown), 0x10 identity, 0x20 computed; identity and computed columns are read-only.
 				byte status = 0x04;
 				r.Flags[i] = 0x08;
 				if (c.Rows.Count > 0)
 				{
 					object[] row = c.Rows[0];
+					bool identity = Convert.ToInt32(row[0]) == 128, comp = Convert.ToInt32(row[1]) == 1;
 					status = (byte)(Convert.ToInt32(row[3]) > 0 ? 0x08 : 0);
-					r.Flags[i] = (ushort)((Convert.ToInt32(row[2]) == 1 ? 0x01 : 0) | (Convert.ToInt32(row[0]) == 128 ? 0x10 : 0)
-						| (Convert.ToInt32(row[1]) == 1 ? 0x20 : 0x04));
+					r.Flags[i] = (ushort)((Convert.ToInt32(row[2]) == 1 ? 0x01 : 0) | (identity ? 0x10 : 0) | (comp ? 0x20 : 0)
+						| (identity || comp ? 0 : 0x08));
 				}
 				info.WriteByte((byte)(i + 1));
 				info.WriteByte((byte)1);

@@ -55,7 +55,11 @@ namespace SqlServerStandIn
 				w.Done(0xFE, 0x02, 0, 0);
 				return;
 			}
+			// SET options inside a procedure or sp_executesql last until it returns
+			bool fmt = fmtOnly, brw = browse;
 			bool ok = Run(w, statements, pars, 0xFF);
+			fmtOnly = fmt;
+			browse = brw;
 			if (isProc)
 			{
 				w.Byte(0x79);

@@ -62,7 +62,10 @@ namespace SqlServerStandIn
 						case 0x12: PreLogin(w); break;
 						case 0x10: Login(w, msg); break;
 						case 0x01: Batch(w, msg); break;
-						case 0x03: Rpc(w, msg); break;
+						case 0x03:
+							try { Rpc(w, msg); }
+							catch (SqlError e) { w = new TokenWriter(); w.Error(e.Message); w.Done(0xFE, 0x02, 0, 0); }
+							break;
 						case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
 						default: w.Done(0xFD, 0, 0, 0); break;
 					}

@@ -126,5 +126,25 @@ namespace CodeBuilder.Tests
 			Ui.WithDialog(delegate { refused = ac.MakeEntityCode(cLanguages.CS, true, false); }, delegate (Form d) { d.Close(); });
 			Assert.Equal("", refused);
 		}
+		[Fact]
+		public void OwnDBSqlKeepsOutputValuesAndQuotesTableName()
+		{
+			DBSql db = new DBSql(Cn);
+			db.Open(false);
+			db.ExecuteSql("create table [Group] (id int IDENTITY(1,1) PRIMARY KEY, name nvarchar(20) NULL)", false);
+			System.Data.SqlClient.SqlParameter count = new System.Data.SqlClient.SqlParameter("@count", SqlDbType.Int);
+			count.Direction = ParameterDirection.Output;
+			Hashtable ht = new Hashtable(), fh = new Hashtable();
+			ht["c"] = count;
+			ht["n"] = new System.Data.SqlClient.SqlParameter("@name", "a");
+			Assert.Equal(1, db.ExecuteSql("insert into [Group] (name) values (@name); select @count = count(*) from [Group]", ht, ref fh, CommandType.Text, false));
+			Assert.Equal(1, fh["@count"]);
+
+			DataSet ds = db.GetDataSet("select * from [Group]", false);
+			ds.Tables[0].Rows[0]["name"] = "b";
+			Assert.Equal(1, db.AutoSql(ds, "Group", false));
+			Assert.Equal("b", db.GetDataSet("select name from [Group]", false).Tables[0].Rows[0][0]);
+			db.Close(false);
+		}
 	}
 }

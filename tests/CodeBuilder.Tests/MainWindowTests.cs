@@ -28,7 +28,8 @@ namespace CodeBuilder.Tests
 			Assert.True(tables.Items.Contains("sysobjects"));
 			Ui.Find<ComboBox>(w, "cboShow").SelectedIndex = 0;
 			Assert.Equal(1, UserSets.ShowTableFlag);
-			Assert.Equal(new object[] { "Logs", "Orders" }, new System.Collections.ArrayList(tables.Items).ToArray());
+			Assert.True(tables.Items.Contains("Orders"));
+			Assert.False(tables.Items.Contains("sysobjects"));
 
 			tables.SelectedItem = "Orders";
 			Assert.Equal(7, Ui.Find<ListView>(w, "lv1").Items.Count);
