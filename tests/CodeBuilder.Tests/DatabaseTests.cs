@@ -85,6 +85,14 @@ namespace CodeBuilder.Tests
 
 			Assert.True(AutoCode.HasIndexs(new DBSql(Cn), "Orders", true));
 			Assert.False(AutoCode.HasIndexs(new DBSql(Cn), "Logs", true));
+			DBSql db = new DBSql(Cn);
+			db.Open(false);
+			db.ExecuteSql("create table Dropped (id int PRIMARY KEY)", false);
+			Assert.True(AutoCode.HasIndexs(new DBSql(Cn), "Dropped", true));
+			db.ExecuteSql("drop table Dropped", false);
+			db.Close(false);
+			Assert.False(AutoCode.HasIndexs(new DBSql(Cn), "Dropped", true));
+			Assert.Throws<Exception>(() => AutoCode.GetSqlServerTableInfo(new DBSql(Cn), "Dropped", true));
 
 			DataColumnCollection dcc = AutoCode.GetSqlServerTableColumns(new DBSql(Cn), "Orders", true);
 			Type[] types = { typeof(int), typeof(string), typeof(string), typeof(decimal), typeof(int), typeof(decimal), typeof(DateTime) };
