@@ -25,7 +25,11 @@ rc=0
 for t in CodeBuilder.Tests DBAccess.Tests; do
   out="tests/$t/bin/Release/net48"
   cp -r "$runner"/. "$out"/
-  (cd "$out" && mono xunit.console.exe "$t.dll") || rc=1
+  (cd "$out" && mono xunit.console.exe "$t.dll") 2>&1 | tee /tmp/codebuilder-$t.log
+  [ "${PIPESTATUS[0]}" = 0 ] || rc=1
 done
 mono 002_DBAccess/example/bin/Release/net48/Example.exe || rc=1
+summary=$(cat /tmp/codebuilder-*.log | sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\).*/\1 \2 \3/p' \
+  | awk '{ t += $1; f += $2 + $3 } END { print t - f " passed, " f " failed" }')
+echo "$summary"
 exit $rc
