@@ -68,7 +68,7 @@ namespace DBAccess.Tests
 			Assert.Throws<Exception>(() => db.GetSqlServerVersion);
 			Assert.True(db.TestCn(false, true));
 			Assert.Equal(ConnectionState.Closed, db.GetCnState());
-			Assert.True(db.SetConnectionString("sa", "", "127.0.0.1,1", "demo", false));
+			Assert.True(db.SetConnectionString("sa", "", "localhost,1", "demo", false));
 			Assert.False(db.TestCn(false, true));
 			Assert.ThrowsAny<Exception>(() => db.TestCn(true, true));
 			Assert.False(new DBSql("").TestCn(false, true));
