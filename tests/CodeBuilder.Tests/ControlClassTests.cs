@@ -10,11 +10,13 @@ namespace CodeBuilder.Tests
 {
 	public class ControlClassTests
 	{
-		static object Scalar(string sql)
+		static object Scalar(string sql, int id)
 		{
 			DBSql db = new DBSql(DatabaseTests.Cn);
 			db.Open(false);
-			try { return db.GetDataSet(sql, false).Tables[0].Rows[0][0]; }
+			System.Collections.Hashtable ht = new System.Collections.Hashtable();
+			ht["@id"] = new System.Data.SqlClient.SqlParameter("@id", id);
+			try { return db.GetDataSet(sql, ht, System.Data.CommandType.Text, false).Tables[0].Rows[0][0]; }
 			finally { db.Close(false); }
 		}
 
@@ -42,16 +44,16 @@ namespace CodeBuilder.Tests
 			set("Qty_Property", 3);
 			set("Orderdate_Property", new DateTime(2009, 1, 2, 3, 4, 5));
 			Assert.Equal(1, call("InsertFunction"));
-			int id = Convert.ToInt32(Scalar("select orderid from Orders where customername='控制类'"));
-			Assert.Equal(7.5m, Scalar("select total from Orders where orderid=" + id));
+			int id = Convert.ToInt32(Scalar("select orderid from Orders where customername='控制类' and @id=0", 0));
+			Assert.Equal(7.5m, Scalar("select total from Orders where orderid=@id", id));
 
 			set("Orderid_Property", id);
 			set("Memo_Property", "changed");
 			Assert.Equal(1, call("UpdateFunction"));
-			Assert.Equal("changed", Scalar("select memo from Orders where orderid=" + id));
+			Assert.Equal("changed", Scalar("select memo from Orders where orderid=@id", id));
 
 			Assert.Equal(1, call("DeleteFunction"));
-			Assert.Equal(0, Scalar("select count(*) from Orders where orderid=" + id));
+			Assert.Equal(0, Scalar("select count(*) from Orders where orderid=@id", id));
 
 			string partial = DatabaseTests.Coder(true, true, false, true).MakeCortrolCodeCS(true);
 			Assert.Contains("InsertFunction", partial);
