@@ -114,6 +114,17 @@ namespace CodeBuilder.Tests
 			Assert.Contains("package Shop.domain;//打包(商店)", java);
 			Assert.Contains("private java.lang.Long orderid;", java);
 			Assert.Contains("public void setCustomername(java.lang.String customername)//客户名称(属性)(写入)", java);
+			DBSql db = new DBSql(Cn);
+			db.Open(false);
+			db.ExecuteSql("create table Products (ProductID int IDENTITY(1,1) PRIMARY KEY, OnSale bit NULL, Weight float NULL)", false);
+			AutoCode products = new AutoCode();
+			products.MC = new MCodes("Products", "Product", "", "ProductCortrol", "", "Shop", "", true, true, true, true,
+				AutoCode.GetSqlServerTableInfo(new DBSql(Cn), "Products", true), new DBSql(Cn));
+			string javaTypes = products.MakeEntityCode(cLanguages.Java, true, false);
+			db.ExecuteSql("drop table Products", false);
+			db.Close(false);
+			Assert.Contains("private java.lang.Boolean onsale;", javaTypes);
+			Assert.Contains("public java.lang.Double getWeight()", javaTypes);
 
 			string map = ac.MakeCortrolCodeJava(true, false, false);
 			Assert.Contains("<typeAlias alias=\"Order\" type=\"Shop.domain.Order\"/>", map);

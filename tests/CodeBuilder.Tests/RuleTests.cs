@@ -97,7 +97,7 @@ namespace CodeBuilder.Tests
 			Assert.Equal("long", ac.ConvertToJava(typeof(int), false));
 			Assert.Equal("java.lang.Integer", ac.ConvertToJava(typeof(short), true));
 			Assert.Equal("java.util.Date", ac.ConvertToJava(typeof(DateTime), true));
-			Assert.Null(ac.ConvertToJava(typeof(bool), true));
+			Assert.Equal("java.lang.Boolean", ac.ConvertToJava(typeof(bool), true));
 		}
 
 		[Fact]

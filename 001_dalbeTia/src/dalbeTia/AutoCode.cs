@@ -362,6 +362,10 @@ namespace dalbeTia
                     if(lx == typeof(object)) return "Object";
                     if(lx == typeof(decimal)) return "Double";
                     if(lx == typeof(DateTime)) return "Date";
+                    if(lx == typeof(bool)) return "boolean";
+                    if(lx == typeof(double)) return "double";
+                    if(lx == typeof(float)) return "float";
+                    if(lx == typeof(Guid)) return "String";
                 }
                 else
                 {
@@ -374,9 +378,12 @@ namespace dalbeTia
                     if(lx == typeof(object)) return "java.lang.Object";
                     if(lx == typeof(decimal)) return "java.lang.Double";
                     if(lx == typeof(DateTime)) return "java.util.Date";
+                    if(lx == typeof(bool)) return "java.lang.Boolean";
+                    if(lx == typeof(double)) return "java.lang.Double";
+                    if(lx == typeof(float)) return "java.lang.Float";
+                    if(lx == typeof(Guid)) return "java.lang.String";
                 }
-                // Unmapped types such as bool or double give null. Concatenated into generated
-                // text, that becomes an empty type name.
+                // Any other type gives null.
                 return null;
             }
             catch (Exception)
