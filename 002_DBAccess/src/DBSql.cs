@@ -331,8 +331,9 @@ namespace DBAccess
 			{
 				if(dbConnection==null) return false;
 
-				// Any state other than Closed (Connecting, Executing, Fetching, Broken) counts as
-				// open here, so Open does nothing in those states.
+				// A broken connection is closed first so that it is opened again; any other state
+				// than Closed (Connecting, Executing, Fetching) counts as open here.
+				if(dbConnection.State==ConnectionState.Broken) dbConnection.Close();
 				if(this.EasyConnectionState()) return true;
 
 				dbConnection.Open();
@@ -761,8 +762,11 @@ namespace DBAccess
 					return -9999;
 
 				//获得DataSet的TableName的映象																							
+				dbDataAdapter.SelectCommand.CommandType=CommandType.Text;
+				dbDataAdapter.SelectCommand.Parameters.Clear();
 				dbDataAdapter.SelectCommand.CommandText="select top 0 * from " + TableName;
 				dbCommandBuilder.DataAdapter=this.dbDataAdapter;
+				dbCommandBuilder.RefreshSchema();
 				// Update(DataSet) writes back only the table named "Table"; a DataSet filled under
 				// another table name makes Update throw.
 				return dbDataAdapter.Update(nDs);
@@ -802,6 +806,7 @@ namespace DBAccess
 					return -9999;
 				
 				dbCommandBuilder.DataAdapter=this.dbDataAdapter;
+				dbCommandBuilder.RefreshSchema();
 				// Relies on the SELECT text left by the last GetDataSet or AutoSql call on this
 				// instance; a later ExecuteSql or GetDataReader changes it, and the builder then
 				// works from that text instead.

@@ -144,6 +144,8 @@ namespace DBAccess.Tests
 			DataRow r = ds.Tables[0].NewRow();
 			r["title"] = "c";
 			ds.Tables[0].Rows.Add(r);
+			db.ExecuteSql("create procedure CountBooks @count int output as select @count = count(*) from Books", false);
+			db.ExecuteSql("CountBooks", Params(Output("@count", SqlDbType.Int)), CommandType.StoredProcedure, false);
 			Assert.Equal(3, db.AutoSql(ds, "Books", false));
 			DataTable t = db.GetDataSet("select id, title, copies from Books order by id", false).Tables[0];
 			Assert.Equal(new object[] { 1, "a", 10 }, t.Rows[0].ItemArray);
@@ -154,6 +156,17 @@ namespace DBAccess.Tests
 			ds.Tables[0].Rows[1]["title"] = "d";
 			Assert.Equal(1, db.AutoSql(ds, false));
 			Assert.Equal("d", db.GetDataSet("select title from Books where id=3", false).Tables[0].Rows[0][0]);
+
+			db.ExecuteSql("create table Shelves (id int IDENTITY(1,1) PRIMARY KEY, place nvarchar(20) NULL)", false);
+			ds = db.GetDataSet("select * from Shelves", false);
+			r = ds.Tables[0].NewRow();
+			r["place"] = "top";
+			ds.Tables[0].Rows.Add(r);
+			Assert.Equal(1, db.AutoSql(ds, "Shelves", false));
+			Assert.Equal("top", db.GetDataSet("select place from Shelves", false).Tables[0].Rows[0][0]);
+			ds = db.GetDataSet("select * from Books", false);
+			ds.Tables[0].Rows[0]["copies"] = 11;
+			Assert.Equal(1, db.AutoSql(ds, false));
 		}
 
 		[Fact]
