@@ -113,8 +113,13 @@ public class AES
         //声明保存解密二进制流的长度
         byte[] plainTextBytes = new byte[cipherTextBytes.Length];
 
-        //声明保存解密后的数据流长度
-        int decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+        //声明保存解密后的数据流长度(Read可能只返回部分数据，读到流结束为止)
+        int decryptedByteCount = 0;
+        int readCount;
+        while ((readCount = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+        {
+            decryptedByteCount += readCount;
+        }
 
         //关闭MemoryStrem流
         memoryStream.Close();

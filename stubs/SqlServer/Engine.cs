@@ -185,6 +185,8 @@ namespace SqlServerStandIn
 						return CreateTable(m.Groups[1].Value, m.Groups[2].Value);
 					if ((m = Regex.Match(sql, @"^drop\s+table\s+\[?(\w+)\]?\s*$", I)).Success)
 						return DropTable(m.Groups[1].Value);
+					if ((m = Regex.Match(sql, @"^create\s+(?:unique\s+)?(clustered\s+|nonclustered\s+)?index\s+\[?(\w+)\]?\s+on\s+\[?(\w+)\]?\s*\((.*)\)\s*$", I)).Success)
+						return CreateIndex(m.Groups[2].Value, m.Groups[3].Value, m.Groups[4].Value, m.Groups[1].Value.Trim().ToLower() == "clustered");
 					if ((m = Regex.Match(sql, @"^exec(?:ute)?\s+sp_addextendedproperty\s+N?'MS_Description'\s*,\s*N?'((?:[^']|'')*)'\s*,\s*N?'user'\s*,\s*N?'dbo'\s*,\s*N?'table'\s*,\s*N?'?(\w+)'?\s*,\s*N?'column'\s*,\s*N?'?(\w+)'?\s*$", I)).Success)
 						return AddProperty(m.Groups[2].Value, m.Groups[3].Value, m.Groups[1].Value.Replace("''", "'"));
 					if ((m = Regex.Match(sql, @"^create\s+proc(?:edure)?\s+\[?(\w+)\]?\s*\(?(.*?)\)?\s+as\s+(.*)$", I)).Success)
@@ -454,6 +456,20 @@ namespace SqlServerStandIn
 			foreach (string t in new string[] { "syscolumns", "sysproperties", "sysindexes", "sysindexkeys" })
 				Run("delete from " + t + " where id=@id", p);
 			identities.Remove(table.ToUpper());
+			return new Result();
+		}
+
+		/// <summary>CREATE INDEX: catalog rows only. A clustered index takes indid 1, as on SQL
+		/// Server 2000; a nonclustered one the next number from 2.</summary>
+		Result CreateIndex(string name, string table, string columns, bool clustered)
+		{
+			object id = ObjectId(table);
+			if (id == null) throw new SqlError("Cannot find the object '" + table + "'.");
+			object indid = clustered ? 1 : Scalar("select ifnull(max(indid), 1) + 1 from sysindexes where id=@id", P("@id", id));
+			Run("insert into sysindexes (id, indid, name) values (@id, @i, @n)", P("@id", id, "@i", indid, "@n", name));
+			foreach (string c in columns.Split(','))
+				Run("insert into sysindexkeys (id, indid, colid) select id, @i, colid from syscolumns where id=@id and name=@n",
+					P("@id", id, "@i", indid, "@n", c.Trim().Trim('[', ']')));
 			return new Result();
 		}
 

@@ -90,6 +90,10 @@ namespace CodeBuilder.Tests
 			db.ExecuteSql("create table Dropped (id int PRIMARY KEY)", false);
 			Assert.True(AutoCode.HasIndexs(new DBSql(Cn), "Dropped", true));
 			db.ExecuteSql("drop table Dropped", false);
+			db.ExecuteSql("create table Visits (day int NOT NULL, note nvarchar(20) NULL)", false);
+			db.ExecuteSql("create clustered index IX_Visits_Day on Visits (day)", false);
+			Assert.False(((Tableinfo)AutoCode.GetSqlServerTableInfo(new DBSql(Cn), "Visits", true)["DAY"]).Pk);
+			db.ExecuteSql("drop table Visits", false);
 			db.Close(false);
 			Assert.False(AutoCode.HasIndexs(new DBSql(Cn), "Dropped", true));
 			Assert.Throws<Exception>(() => AutoCode.GetSqlServerTableInfo(new DBSql(Cn), "Dropped", true));
@@ -161,9 +165,25 @@ namespace CodeBuilder.Tests
 
 			DataSet ds = db.GetDataSet("select * from [Group]", false);
 			ds.Tables[0].Rows[0]["name"] = "b";
+			db.ExecuteSql("create procedure CountGroup @count int output as select @count = count(*) from [Group]", false);
+			ht.Remove("n");
+			db.ExecuteSql("CountGroup", ht, ref fh, CommandType.StoredProcedure, false);
+			Assert.Equal(1, fh["@count"]);
 			Assert.Equal(1, db.AutoSql(ds, "Group", false));
 			Assert.Equal("b", db.GetDataSet("select name from [Group]", false).Tables[0].Rows[0][0]);
+
+			db.ExecuteSql("create table Team (id int IDENTITY(1,1) PRIMARY KEY, lead nvarchar(20) NULL)", false);
+			ds = db.GetDataSet("select * from Team", false);
+			DataRow row = ds.Tables[0].NewRow();
+			row["lead"] = "c";
+			ds.Tables[0].Rows.Add(row);
+			Assert.Equal(1, db.AutoSql(ds, "Team", false));
+			Assert.Equal("c", db.GetDataSet("select lead from Team", false).Tables[0].Rows[0][0]);
 			db.Close(false);
+
+			Assert.True(new DBSql("sa", "it's", ".", "demo", true).TestCn(false, true));
+			Assert.True(db.SetConnectionString("sa", "it's", ".", "demo", false));
+			Assert.True(db.TestCn(false, true));
 		}
 	}
 }

@@ -151,6 +151,7 @@ namespace CodeBuilder.Tests
 			Assert.Equal("ABC", MakeStr.UPStr("abc", 5));
 			Assert.Throws<Exception>(() => MakeStr.UPStr(" ", 1));
 			Assert.Equal("c", MakeStr.Delstr("a.b.c", "."));
+			Assert.Equal("c", MakeStr.Delstr("a::b::c", "::"));
 			Assert.Equal("abc", MakeStr.Delstr("abc", "."));
 			Assert.Equal("xyxy", MakeStr.GetStr("xy", 2));
 			Assert.Equal("", MakeStr.GetStr("xy", 0));

@@ -328,8 +328,8 @@ namespace CodeBuilder
 			}
 			catch(Exception Err)
 			{
-				// The formatted error text is not shown, so a failure to open the mail client
-				// gives no message.
+				// GetFormatErrorText shows the error in a message box, so a failure to open the
+				// mail client is reported.
 				Tools.GetFormatErrorText(Err);
 			}
 		}

@@ -159,6 +159,11 @@ namespace DBAccess
                     return false;
                 }
 
+                if (dbConnection.State == ConnectionState.Broken)
+                {
+                    dbConnection.Close();
+                }
+
                 if (EasyConnectionState())
                 {
                     return true;
@@ -292,11 +297,11 @@ namespace DBAccess
             string xConComd;
             if (security)
             {
-                xConComd = "user id='" + userid + "';data source='" + server + "';persist security info=True;initial catalog='" + database + "';password='" + pwd + "'";
+                xConComd = BuildConnectionString(userid, pwd, server, database, true);
             }
             else
             {
-                xConComd = "user id='" + userid + "';data source='" + server + "';persist security info=false;initial catalog='" + database + "';password='" + pwd + "'";
+                xConComd = BuildConnectionString(userid, pwd, server, database, false);
             }
             dbConnection = new SqlConnection(xConComd);
             dbDataAdapter = new SqlDataAdapter();
@@ -305,6 +310,20 @@ namespace DBAccess
             dbCommand.Connection = dbConnection;
             dbDataAdapter.SelectCommand = dbCommand;
             dbCommandBuilder.DataAdapter = dbDataAdapter;
+        }
+
+        /// <summary>
+        /// 由各项连接参数生成连接字符串(各值自动转义，null作为空串)
+        /// </summary>
+        private static string BuildConnectionString(string userid, string pwd, string server, string database, bool security)
+        {
+            SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
+            builder.UserID = userid ?? "";
+            builder.DataSource = server ?? "";
+            builder.PersistSecurityInfo = security;
+            builder.InitialCatalog = database ?? "";
+            builder.Password = pwd ?? "";
+            return builder.ConnectionString;
         }
 
         /// <summary>
@@ -326,11 +345,11 @@ namespace DBAccess
                 }
                 if (security)
                 {
-                    xConComd = "user id='" + userid + "';data source='" + server + "';persist security info=True;initial catalog='" + database + "';password='" + pwd + "'";
+                    xConComd = BuildConnectionString(userid, pwd, server, database, true);
                 }
                 else
                 {
-                    xConComd = "user id='" + userid + "';data source='" + server + "';persist security info=false;initial catalog='" + database + "';password='" + pwd + "'";
+                    xConComd = BuildConnectionString(userid, pwd, server, database, false);
                 }
                 dbConnection.ConnectionString = xConComd;
                 return true;
@@ -749,8 +768,11 @@ namespace DBAccess
                 {
                     nameParts[n] = dbCommandBuilder.QuoteIdentifier(nameParts[n].Trim().Trim('[', ']'));
                 }
+                dbDataAdapter.SelectCommand.CommandType = CommandType.Text;
+                dbDataAdapter.SelectCommand.Parameters.Clear();
                 dbDataAdapter.SelectCommand.CommandText = "select top 0 * from " + string.Join(".", nameParts);
                 dbCommandBuilder.DataAdapter = dbDataAdapter;
+                dbCommandBuilder.RefreshSchema();
                 return dbDataAdapter.Update(nDs);
             }
             catch (Exception exp)
@@ -794,6 +816,7 @@ namespace DBAccess
                 }
 
                 dbCommandBuilder.DataAdapter = dbDataAdapter;
+                dbCommandBuilder.RefreshSchema();
                 return dbDataAdapter.Update(nDs);
             }
             catch (Exception exp)

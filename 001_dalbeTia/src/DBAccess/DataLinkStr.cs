@@ -82,7 +82,7 @@ namespace DBAccess
                             }
                         }
 
-                        sConnectionString = sConnectionString.Substring(0, i3) + sConnectionString.Substring(i1, i2);
+                        sConnectionString = sConnectionString.Substring(0, i3) + (i3 > 0 && i2 > 0 ? ";" : "") + sConnectionString.Substring(i1, i2);
                     }
                 }
                 return sConnectionString;

@@ -245,7 +245,7 @@ namespace DBAccess
 			}
 
 			//否则，返回字符串:从实际位置字符往后算，得到新的字符串
-			return source.Substring(tzweizhi+1,source.Length-tzweizhi-1);
+			return source.Substring(tzweizhi+tzstr.Length,source.Length-tzweizhi-tzstr.Length);
 		}
 
 		

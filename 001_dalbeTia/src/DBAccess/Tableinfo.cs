@@ -255,7 +255,7 @@ namespace DBAccess
 					throw (new Exception("SQL数据类型的值不能为null！"));
 				}
 				value=value.Trim();
-				if (value.Length <0)
+				if (value.Length == 0)
 				{
 					throw (new Exception("SQL数据类型的值不能为空！"));
 				}

@@ -21,12 +21,12 @@ namespace dalbeTia
 
 		[DllImport("shell32", EntryPoint = "ShellExecuteA")]
 		
-		public static extern long ShellExecuteA(IntPtr hwnd,
+		public static extern IntPtr ShellExecuteA(IntPtr hwnd,
 			string lpOperation,
 			string lpFile,
 			string lpParameters,
 			string lpDirectory,
-			long nShowCmd);
+			int nShowCmd);
 		/// <summary>
 		/// 按指定的格式，返回日期对应的星期几
 		/// </summary>
@@ -308,10 +308,10 @@ namespace dalbeTia
 		{
 			try
 			{
-				// TickCount is in milliseconds and is an int, so it wraps after about 24.9 days of
-				// uptime. The value is split into days, hours, minutes and seconds; for example,
-				// 90061 s gives 1天1时1分1秒.
-				int tick=Environment.TickCount/1000;
+				// TickCount is in milliseconds; read as unsigned it counts up to about 49.7 days of
+				// uptime, as the system's tick counter does. The value is split into days, hours,
+				// minutes and seconds; for example, 90061 s gives 1天1时1分1秒.
+				int tick=(int)((uint)Environment.TickCount/1000);
 				int d =tick/(24*3600);
 				int h =(tick-d*3600*24)/3600;
 				int m=(tick-d*3600*24-h*3600)/60;
@@ -428,9 +428,9 @@ namespace dalbeTia
 				if (process.Id != currentProcess.Id)  
 				{  
 					// This compares the executing assembly path, with slashes normalised to
-					// backslashes, against this process's own main module. It returns true only
-					// when another process with the same name exists.
-					if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == currentProcess.MainModule.FileName)  
+					// backslashes, against the other process's main module, so only a copy
+					// started from the same file counts.
+					if (Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName)  
 					{  
 						return true;  
 					}  
