@@ -10,7 +10,7 @@ fi
 dotnet build tests/CodeBuilder.Tests -c Release
 dotnet build stubs/SqlServer -c Release
 dotnet build tests/DBAccess.Tests -c Release
-dotnet build 002_DBAccess/example -c Release
+dotnet build DBAccess/example -c Release
 export MONO_IOMAP=all
 pids=""
 trap 'kill $pids 2>/dev/null || true' EXIT
@@ -28,7 +28,7 @@ for t in CodeBuilder.Tests DBAccess.Tests; do
   (cd "$out" && mono xunit.console.exe "$t.dll") 2>&1 | tee /tmp/codebuilder-$t.log
   [ "${PIPESTATUS[0]}" = 0 ] || rc=1
 done
-mono 002_DBAccess/example/bin/Release/net48/Example.exe || rc=1
+mono DBAccess/example/bin/Release/net48/Example.exe || rc=1
 summary=$(cat /tmp/codebuilder-*.log | sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\).*/\1 \2 \3/p' \
   | awk '{ t += $1; f += $2 + $3 } END { print t - f " passed, " f " failed" }')
 echo "$summary"

@@ -25,7 +25,7 @@ namespace CodeBuilder.Tests
 		{
 			AutoCode ac = DatabaseTests.Coder(true, true, true, true);
 			string dir = Ui.Temp();
-			File.Copy(Path.GetFullPath(Path.Combine(Application.StartupPath, "../../../../../002_DBAccess/bin/Release/net48/DBAccess.dll")), dir + "/DBAccess.dll");
+			File.Copy(Path.GetFullPath(Path.Combine(Application.StartupPath, "../../../../../DBAccess/bin/Release/net48/DBAccess.dll")), dir + "/DBAccess.dll");
 			File.WriteAllText(dir + "/Order.cs", ac.MakeEntityCode(cLanguages.CS, true, false));
 			File.WriteAllText(dir + "/OrderCortrol.cs", ac.MakeCortrolCodeCS(true));
 			Assert.Equal("", Ui.Mcs("-target:library -r:System.Data.dll -r:" + dir + "/DBAccess.dll -out:" + dir + "/Shop.dll " + dir + "/Order.cs " + dir + "/OrderCortrol.cs"));
