@@ -49,14 +49,13 @@ public class UserSets
         {
             // The finally block runs after the return value is taken, so the caller sees the old
             // flag and it is then reset to false.
-            bool f = false;
             try
             {
                 return UserSets.modification;
             }
             finally 
             {
-                UserSets.modification = f;
+                UserSets.modification = false;
             }
         }
     }

@@ -23,9 +23,7 @@ namespace DBAccess
 				if(!this.EasyConnectionState()) 
 					throw new Exception("数据库连接未打开，无法返回数据库版本！");
 
-				string retsqlversion = this.dbConnection.ServerVersion.ToString().Trim();
-
-				return retsqlversion;
+				return this.dbConnection.ServerVersion.Trim();
 			}
 		}
 		/// <summary>设置或获取连接字符串</summary>

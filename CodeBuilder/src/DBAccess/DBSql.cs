@@ -46,7 +46,7 @@ namespace DBAccess
                 {
                     throw (new Exception("数据库连接未打开，无法返回数据库版本！"));
                 }
-                return dbConnection.ServerVersion.ToString().Trim();
+                return dbConnection.ServerVersion.Trim();
             }
         }
 
